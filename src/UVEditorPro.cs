@@ -140,8 +140,9 @@ public partial class UVEditorPro : EditorWindow
 		if (mSelectedVertexList == null)
 			mSelectedVertexList = new Dictionary<int, UVEditorPro_SelectedVertex>();
         mWindow = (UVEditorPro)EditorWindow.GetWindow(typeof(UVEditorPro));
-		// Hooks the scene view so right clicks can pick vertices; it is added again each time the
-		// menu item runs.
+		// Hooks the scene view so right clicks can pick vertices; it is taken off first so that it
+		// is added once however often the menu item runs.
+		SceneView.onSceneGUIDelegate -= mWindow.OnSceneGUI;
 		SceneView.onSceneGUIDelegate += mWindow.OnSceneGUI;
 		// Hides the scene's move/rotate/scale handles so a right click in the scene is not taken
 		// by them.
@@ -219,12 +220,15 @@ public partial class UVEditorPro : EditorWindow
 	
 	/// <summary>
 	/// Takes the helper component off the edited object so it does not stay in the scene after the
-	/// window closes.
+	/// window closes, unhooks the scene view and forgets the selection, so that reopening follows
+	/// the selection afresh.
 	/// </summary>
 	void OnDestroy()
 	{
 		if (mCurrentSelection != null)
 			RemoveGizmoComponent(mCurrentSelection);
+		SceneView.onSceneGUIDelegate -= OnSceneGUI;
+		mCurrentSelection = null;
 	}
 	
 	void OnInspectorUpdate()
@@ -624,8 +628,8 @@ public partial class UVEditorPro : EditorWindow
 			
 			
 
-			// Manual entry only appears for a single selection; it compares against uv even when
-			// UV2 is active.
+			// Manual entry only appears for a single selection; it compares against the active UV
+			// set.
 			if (selection.GetVertexCount() == 1)
 			{
 				int vertIdx = selection.GetVertex(0);
@@ -646,8 +650,8 @@ public partial class UVEditorPro : EditorWindow
 				
 				// A tolerance of 1e-7 keeps float noise from showing the Apply button when the
 				// fields match the mesh.
-				if (Mathf.Abs(mManualUVx - mCurrentSelectionMeshFilter.sharedMesh.uv[vertIdx].x) > 0.0000001f ||
-					Mathf.Abs(mManualUVy - mCurrentSelectionMeshFilter.sharedMesh.uv[vertIdx].y) > 0.0000001f)
+				if (Mathf.Abs(mManualUVx - (mUseUV1 ? mCurrentSelectionMeshFilter.sharedMesh.uv : mCurrentSelectionMeshFilter.sharedMesh.uv2)[vertIdx].x) > 0.0000001f ||
+					Mathf.Abs(mManualUVy - (mUseUV1 ? mCurrentSelectionMeshFilter.sharedMesh.uv : mCurrentSelectionMeshFilter.sharedMesh.uv2)[vertIdx].y) > 0.0000001f)
 				{
 					// In the free build, only the first vertex that was ever moved stays editable.
 					if (mFreeVersion == false || mVertexMovedIndex == -1 || mVertexMovedIndex == vertIdx)
@@ -1154,9 +1158,9 @@ public partial class UVEditorPro : EditorWindow
 		
 		UVEditorPro_SelectedVertex selection = GetVertexSelection();
 		
-		// The manual fields always read from UV1, even in UV2 mode.
-		mManualUVx = mCurrentSelectionMeshFilter.sharedMesh.uv[index].x;
-		mManualUVy = mCurrentSelectionMeshFilter.sharedMesh.uv[index].y;
+		// The manual fields read from the active UV set.
+		mManualUVx = (mUseUV1 ? mCurrentSelectionMeshFilter.sharedMesh.uv : mCurrentSelectionMeshFilter.sharedMesh.uv2)[index].x;
+		mManualUVy = (mUseUV1 ? mCurrentSelectionMeshFilter.sharedMesh.uv : mCurrentSelectionMeshFilter.sharedMesh.uv2)[index].y;
 		
 		if (!selection.ContainVertex(index))
 		{
@@ -1190,8 +1194,8 @@ public partial class UVEditorPro : EditorWindow
 	{
 		UVEditorPro_SelectedVertex selection = GetVertexSelection();
 		
-		mManualUVx = mCurrentSelectionMeshFilter.sharedMesh.uv[index].x;
-		mManualUVy = mCurrentSelectionMeshFilter.sharedMesh.uv[index].y;
+		mManualUVx = (mUseUV1 ? mCurrentSelectionMeshFilter.sharedMesh.uv : mCurrentSelectionMeshFilter.sharedMesh.uv2)[index].x;
+		mManualUVy = (mUseUV1 ? mCurrentSelectionMeshFilter.sharedMesh.uv : mCurrentSelectionMeshFilter.sharedMesh.uv2)[index].y;
 		
 		if (!selection.ContainVertex(index))
 		{

@@ -6,27 +6,7 @@ using Utils;
 /// <summary>
 /// Static helpers that read and write a mesh's UV channels and list the vertices a submesh uses.
 /// </summary>
-static public class UVEditorPro_Mesh{
-
-	/// <summary>
-	/// Unity's uv getters return copies, so the array must be assigned back for the change to reach
-	/// the mesh. useUV1 true means the first channel (uv), false means uv2.
-	/// </summary>
-	static public void ChangeVertexUV(Mesh mesh, bool useUV1, int vertex, Vector2 uv){
-		if(useUV1){
-			Vector2[] uvtmp = mesh.uv;
-			uvtmp[vertex] = uv;
-			mesh.uv = uvtmp;
-		}else{
-			Vector2[] uvtmp = mesh.uv2;
-			uvtmp[vertex] = uv;
-			mesh.uv2 = uvtmp;
-		}
-	}
-
-	static public int[] GetSubMeshVertexList(Mesh mesh, int subMesh){
-		return mesh.GetIndices(subMesh);
-	}
+static public partial class UVEditorPro_Mesh{
 
 	static public List<int> GetSubMeshVertexList(int[] tri){
 		List<int> listV = new List<int>();

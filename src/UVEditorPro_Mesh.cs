@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class UVEditorPro_Mesh
+public partial class UVEditorPro_Mesh
 {
 	public static void ChangeVertexUV(Mesh mesh, bool useUV1, int vertIdx, Vector2 newPos)
 	{

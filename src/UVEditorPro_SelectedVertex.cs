@@ -5,7 +5,7 @@ using System.Collections.Generic;
 /// Per-object selection: the committed list, the live box-drag list, and the UV snapshot used by
 /// rotate and scale.
 /// </summary>
-public class UVEditorPro_SelectedVertex
+public partial class UVEditorPro_SelectedVertex
 {
 	private UVEditorPro mParent;
 	

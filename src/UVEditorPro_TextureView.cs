@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEditor;
 
-public class UVEditorPro_TextureView
+public class UVEditorPro_TextureView1
 {
 	public static Vector2 mPan;
 	public static Vector2 mSizeRef;

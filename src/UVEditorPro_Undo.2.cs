@@ -6,7 +6,7 @@ using System.Collections.Generic;
 /// Linear undo history. Entry 0 is the full reference; later entries store only UVs that differ
 /// from that reference, never from the previous entry.
 /// </summary>
-public class UVEditorPro_Undo {
+public class UVEditorPro_Undo2 {
 
 	public class Reccord{
 
@@ -74,7 +74,7 @@ public class UVEditorPro_Undo {
 	Vector2[] mUV2Ref = null;
 	
 
-	public UVEditorPro_Undo(Vector2[] UVref, Vector2[] UV2ref){
+	public UVEditorPro_Undo2(Vector2[] UVref, Vector2[] UV2ref){
 		Init();
 		SetRef(UVref, UV2ref);
 	}
