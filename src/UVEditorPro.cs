@@ -349,6 +349,7 @@ public partial class UVEditorPro : EditorWindow
 			if (mUseUV1 == false)
 				mNeedRedraw = true;
 			mUseUV1 = true;
+			RestaureManualUV();
 		}
 		GUI.color = !mUseUV1 ? Color.white : Color.grey;
 		if (GUI.Button(new Rect(xNext+60, yNext, 50, 20), "UV2"))
@@ -356,6 +357,7 @@ public partial class UVEditorPro : EditorWindow
 			if (mUseUV1 == true)
 				mNeedRedraw = true;
 			mUseUV1 = false;
+			RestaureManualUV();
 		}
 		
 		
@@ -439,7 +441,7 @@ public partial class UVEditorPro : EditorWindow
 			
 			if (mCurrentSelectionMeshFilter.sharedMesh != null)
 			{
-				int tri = mCurrentSelectionMeshFilter.sharedMesh.triangles.Length;
+				int tri = mCurrentSelectionMeshFilter.sharedMesh.triangles.Length / 3;
 				int vert = mCurrentSelectionMeshFilter.sharedMesh.vertexCount;
 				
 				GUI.Label(new Rect(xNext+10, yNext+2, 200, 20), "Mesh Vertex: "+vert);
@@ -1006,6 +1008,7 @@ public partial class UVEditorPro : EditorWindow
 						// steps can be identical.
 						undo.AddItem(mesh.uv, mesh.uv2);
 					}
+					RestaureManualUV();
 					break;
 			}
 			mAction = eAction.No;
@@ -1208,6 +1211,7 @@ public partial class UVEditorPro : EditorWindow
 		{
 			selection.RemoveVertexFromSelection(index);
 		}
+		RestaureManualUV();
 		
 		mNeedRedraw = true;
 		return false;
@@ -1245,14 +1249,14 @@ public partial class UVEditorPro : EditorWindow
 	/// </summary>
 	public static void RestaureManualUV()
 	{
-		UVEditorPro_SelectedVertex selection = GetVertexSelection();
-		
-		if (selection.GetVertexCount() != 1)
-			return;
 		if (mCurrentSelection == null || mCurrentSelectionMeshFilter == null)
 			return;
 		if (mCurrentSelectionMeshFilter.sharedMesh == null)
 			return ;
+		UVEditorPro_SelectedVertex selection = GetVertexSelection();
+		
+		if (selection.GetVertexCount() != 1)
+			return;
 		
 		int vertIdx = selection.GetVertex(0);
 		Mesh m = mCurrentSelectionMeshFilter.sharedMesh;

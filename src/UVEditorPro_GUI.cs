@@ -20,7 +20,7 @@ public partial class  UVEditorPro : EditorWindow
 	    {
 	        Vector3 dir = (p0 - p1).normalized;
 	        float tilt = Mathf.Atan2(dir.y, dir.x) * Mathf.Rad2Deg;
-	        m = Matrix4x4.TRS(Vector3.zero, Quaternion.AngleAxis(tilt, Vector3.forward), Vector3.one);
+	        m = Matrix4x4.TRS(p0, Quaternion.AngleAxis(tilt, Vector3.forward), Vector3.one);
 	    }
 	  
 	    Vector3 pa1 = m.MultiplyPoint(p2);

@@ -26,6 +26,7 @@ public class JobTests
 		Session s = Session.Open();
 		GameObject panel = Selection.activeGameObject;
 		Assert.NotNull(s.Find("Label", "Mesh Vertex: 8"));
+		Assert.NotNull(s.Find("Label", "Mesh Triangles: 4"));
 		Assert.NotNull(s.Find("Button", "Left"));
 		Assert.NotNull(s.Find("Button", "Right"));
 		Assert.NotNull(s.Find("Texture", "left_256"));
@@ -305,5 +306,17 @@ public class JobTests
 		Assert.NotNull(panel.GetComponent<ScriptForGizmo>());
 		s.Run("close");
 		Assert.Null(panel.GetComponent<ScriptForGizmo>());
+	}
+
+	[Fact]
+	public void J17_DrawArrowDrawsItsHeadAtPosA()
+	{
+		Event.current = new Event { type = EventType.Repaint };
+		DisplayList.window.Clear();
+		Vector2 posA = new Vector2(300, 200);
+		UVEditorPro.DrawArrow(posA, new Vector2(30, 40), Color.red);
+		DrawCall[] lines = DisplayList.window.Where(d => d.kind == "PolyLine").ToArray();
+		Assert.Equal(new Vector3[] { new Vector3(300, 200, 0), new Vector3(270, 160, 0) }, lines[0].points);
+		Assert.All(lines.Skip(1).SelectMany(d => d.points), p => Assert.True(Vector2.Distance(posA, p) < 20.5f, "head point " + p));
 	}
 }

@@ -3,7 +3,7 @@ using UnityEditor;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The rules that the jobs rest on, and the two mended faults.</summary>
+/// <summary>The rules that the jobs rest on, and the mended faults.</summary>
 public class RuleTests
 {
 	[Fact]
@@ -23,6 +23,24 @@ public class RuleTests
 		s.Press("Apply");
 		Assert.Equal(new Vector2(0.15f, 0.4f), s.mMesh.uv2[1]);
 		Assert.Equal(new Vector2(0.25f, 0.75f), s.mMesh.uv[1]);
+
+		// The fields follow the channel, a deselect that leaves one UV, and a turn.
+		s.Press("UV");
+		Assert.NotNull(s.Find("TextField", "0.75"));
+		Assert.Null(s.Find("Button", "Apply"));
+		s.Run("sceneclick 180 150 shift", "sceneclick 80 150 shift");
+		Assert.Equal(new[] { 2 }, s.Selected);
+		Assert.Null(s.Find("Button", "Apply"));
+		s.Press("icon_rotate_on");
+		Vector2 p = s.At(s.mMesh.uv[2]);
+		s.Drag(p, p + new Vector2(90, 0));
+		Assert.NotEqual(new Vector2(0.75f, 0.75f), s.mMesh.uv[2]);
+		Assert.Null(s.Find("Button", "Apply"));
+		s.Press("UV2");
+		Assert.Null(s.Find("Button", "Apply"));
+
+		s.Run("select");
+		UVEditorPro.RestaureManualUV();
 	}
 
 	[Fact]
