@@ -241,6 +241,9 @@ public partial class UVEditorPro : EditorWindow
 	/// </summary>
 	void Update()
 	{
+		// A script reload clears the statics while the window stays open; Init sets them up again.
+		if (mWindow == null)
+			Init();
 		GameObject objSelected = Selection.activeGameObject;
 		if (objSelected != mCurrentSelection)
 		{
@@ -507,7 +510,7 @@ public partial class UVEditorPro : EditorWindow
 			for (int i = 0; i < mCurrentSelection.GetComponent<Renderer>().sharedMaterials.Length; i++)
 			{
 				Material m = mCurrentSelection.GetComponent<Renderer>().sharedMaterials[i];
-				if (GUI.Button(new Rect(xNext+10, yNext, 500, 20), m.name))
+				if (GUI.Button(new Rect(xNext+10, yNext, 500, 20), m != null ? m.name : "None"))
 				{
 					OnSelectNewMaterial(i);
 				}
@@ -680,7 +683,7 @@ public partial class UVEditorPro : EditorWindow
 			// Assumes mSelectedMaterialIndex is within the renderer's materials; it resets to 0 on
 			// every object change.
 			Material material = mCurrentSelection.GetComponent<Renderer>().sharedMaterials[mSelectedMaterialIndex];
-			Texture2D tex = material.mainTexture as Texture2D;
+			Texture2D tex = material != null ? material.mainTexture as Texture2D : null;
 			if (tex != null)
 			{
 				UVEditorPro_TextureView.DrawGUI(mPosWorkingTex, tex, mCurrentSelectionMeshFilter.sharedMesh, mUseUV1, GetVertexSelection(), mSelectedMaterialIndex, mDisplayScaleLerp, mViewScaleLerp, mBox, material.mainTextureScale, material.mainTextureOffset);
@@ -1317,6 +1320,8 @@ public partial class UVEditorPro : EditorWindow
 				
 				mNeedRedraw = true;
 			}
+			else
+				mCurrentSelectionMeshFilter = null;
 		}
 		
 		if (lastGO != null && HaveGizmoComponent(lastGO))

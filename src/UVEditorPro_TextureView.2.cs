@@ -147,9 +147,7 @@ public class UVEditorPro_TextureView{
 			}
 
 			if(mShowTarget){
-				// This y uses mSizeRef.y without the -1 that the x axis and the vertex markers
-				// use.
-				GUIHelper.DrawCross((int)((mTarget.x+mOffsetZeroCornerTex.x)*(mSizeRef.x-1.0f) * texScale), (int)((1.0f-mTarget.y+mOffsetZeroCornerTex.y)*(mSizeRef.y * texScale)), mLenTarget, Color.white, new Color(1,1,1,0.1f), Color.red);
+				GUIHelper.DrawCross((int)((mTarget.x+mOffsetZeroCornerTex.x)*(mSizeRef.x-1.0f) * texScale), (int)((1.0f-mTarget.y+mOffsetZeroCornerTex.y)*(mSizeRef.y-1.0f) * texScale), mLenTarget, Color.white, new Color(1,1,1,0.1f), Color.red);
 			}
 
 			Rect r = ConcertUVBoxInGuiCoord(box, mSizeScale);

@@ -183,18 +183,16 @@ public class UVEditorPro_TextureView1
 			
 			offset.y = offset.y%(1.0f/mTileUV.y);
 			offset.x = offset.x%(1.0f/mTileUV.x);
-			// offset *= 1.2 makes the texture shift by more than the material offset.
-			offset *= 1.2f;
 			
 			
 			GUI.DrawTextureWithTexCoords(new Rect(-offset.x * iw, -offset.y * ih, iw, ih), texIn, new Rect(0, 0, mTileUV.x, mTileUV.y));
 		GUI.EndGroup();
 
-		DrawBox(startMat, box);
+		DrawBox(pos, box);
 		if (selection != null && selection.GetVertexCount() == 1)
-			DrawArrow(selection.GetVertex(0), startMat, m, useUV1);
+			DrawArrow(selection.GetVertex(0), pos, m, useUV1);
 		if (selection != null)
-			DrawPoint(startMat, selection, m, useUV1);
+			DrawPoint(pos, selection, m, useUV1);
     }
 	
 	private static void DrawPoint(Vector2 pos, UVEditorPro_SelectedVertex selection, Mesh m, bool useUV1)

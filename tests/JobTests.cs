@@ -18,6 +18,16 @@ public class JobTests
 		Assert.All(UVEditorPro.mIcon.Values, icon => Assert.NotNull(icon));
 		Assert.NotNull(UVEditorPro.mVertexSelected);
 		Assert.Same(EditorWindow.focusedWindow, SceneView.onSceneGUIDelegate.Target);
+
+		// A script reload clears the statics while the window stays open.
+		UVEditorPro.mWindow = null;
+		UVEditorPro.mIcon = null;
+		UVEditorPro.mUndo = null;
+		UVEditorPro.mSelectedVertexList = null;
+		SceneView.onSceneGUIDelegate = null;
+		s.Run("select Panel", "sceneclick 80 150");
+		Assert.NotNull(s.Find("Label", "Mesh Vertex: 8"));
+		Assert.Equal(new[] { 1 }, s.Selected);
 	}
 
 	[Fact]
@@ -42,6 +52,15 @@ public class JobTests
 		Assert.NotNull(s.Find("Label", "View Scale"));
 		Assert.NotNull(s.Find("Slider", ""));
 		Assert.Null(s.Find("Label", "Mesh Vertex"));
+		Assert.Null(s.Find("Button", "Restaure initial UVs"));
+
+		// A mesh filter with no mesh, beside a renderer with materials.
+		GameObject bare = new GameObject("Bare");
+		bare.AddComponent<MeshFilter>();
+		bare.AddComponent<MeshRenderer>().sharedMaterials = panel.GetComponent<Renderer>().sharedMaterials;
+		Selection.activeGameObject = bare;
+		s.Run("screen", "sceneclick 80 150");
+		Assert.NotNull(s.Find("Label", "View Scale"));
 		Assert.Null(s.Find("Button", "Restaure initial UVs"));
 	}
 
@@ -274,6 +293,17 @@ public class JobTests
 		Assert.Contains(s.Lines(Green), d => Vector2.Distance(d.points[0], p) < 2);
 		s.Click(p);
 		Assert.Equal(new[] { 4 }, s.Selected);
+
+		// An empty material slot: its submesh has no texture to show.
+		Material right = Selection.activeGameObject.GetComponent<Renderer>().sharedMaterials[1];
+		GameObject holed = new GameObject("Holed");
+		holed.AddComponent<MeshFilter>().sharedMesh = s.mMesh;
+		holed.AddComponent<MeshRenderer>().sharedMaterials = new Material[] { null, right };
+		Selection.activeGameObject = holed;
+		s.Run("screen");
+		Assert.NotNull(s.Find("Label", "No Texture on this object"));
+		s.Press("Right");
+		Assert.NotNull(s.Find("Texture", "right_128x64"));
 	}
 
 	static float Radius(DrawCall d) { return float.Parse(d.text, CultureInfo.InvariantCulture); }
