@@ -37,7 +37,6 @@ public class ScriptForGizmo : MonoBehaviour
 						if (UVEditorPro.mWindow.VertexCanBeSelected(i) == false)
 							continue;
 							
-						GameObject gameObject = UVEditorPro.mCurrentSelection;
 						Vector3 worldpos;
 						worldpos = transform.TransformPoint(UVEditorPro.mCurrentSelectionMeshFilter.sharedMesh.vertices[i]);
 						Gizmos.color = Color.cyan;
@@ -53,7 +52,6 @@ public class ScriptForGizmo : MonoBehaviour
 						if (UVEditorPro.mWindow.VertexCanBeSelected(idx) == false)
 							continue;
 						
-						GameObject gameObject = UVEditorPro.mCurrentSelection;
 						Vector3 worldpos;
 						worldpos = transform.TransformPoint(UVEditorPro.mCurrentSelectionMeshFilter.sharedMesh.vertices[idx]);
 						// The first selected vertex is drawn in magenta to mark it as the

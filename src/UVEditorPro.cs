@@ -592,8 +592,6 @@ public partial class UVEditorPro : EditorWindow
 			{
 				Mesh mesh = mCurrentSelectionMeshFilter.sharedMesh;
 				
-				Vector2[] uv = mesh.uv;
-				Vector2[] uv2 = mesh.uv2;
 				undo.AddItem(mesh.uv, mesh.uv2);
 				
 				AlignSelectedVertexOnLeft();
@@ -602,8 +600,6 @@ public partial class UVEditorPro : EditorWindow
 			{
 				Mesh mesh = mCurrentSelectionMeshFilter.sharedMesh;
 				
-				Vector2[] uv = mesh.uv;
-				Vector2[] uv2 = mesh.uv2;
 				undo.AddItem(mesh.uv, mesh.uv2);
 				
 				AlignSelectedVertexOnRight();
@@ -612,8 +608,6 @@ public partial class UVEditorPro : EditorWindow
 			{
 				Mesh mesh = mCurrentSelectionMeshFilter.sharedMesh;
 				
-				Vector2[] uv = mesh.uv;
-				Vector2[] uv2 = mesh.uv2;
 				undo.AddItem(mesh.uv, mesh.uv2);
 				
 				AlignSelectedVertexOnTop();
@@ -622,8 +616,6 @@ public partial class UVEditorPro : EditorWindow
 			{
 				Mesh mesh = mCurrentSelectionMeshFilter.sharedMesh;
 				
-				Vector2[] uv = mesh.uv;
-				Vector2[] uv2 = mesh.uv2;
 				undo.AddItem(mesh.uv, mesh.uv2);
 				
 				AlignSelectedVertexOnDown();
@@ -753,7 +745,6 @@ public partial class UVEditorPro : EditorWindow
 			float x = uv[selection.GetVertex(0)].x;
 			for (int i = 0; i < selection.GetVertexCount(); i++)
 			{
-				int vertIdx = selection.GetVertex(i);
 				if (uv[selection.GetVertex(i)].x < x)
 					x = uv[selection.GetVertex(i)].x;
 			}
@@ -782,7 +773,6 @@ public partial class UVEditorPro : EditorWindow
 			float x = uv[selection.GetVertex(0)].x;
 			for (int i = 0; i < selection.GetVertexCount(); i++)
 			{
-				int vertIdx = selection.GetVertex(i);
 				if (uv[selection.GetVertex(i)].x > x)
 					x = uv[selection.GetVertex(i)].x;
 			}
@@ -815,7 +805,6 @@ public partial class UVEditorPro : EditorWindow
 			float y = uv[selection.GetVertex(0)].y;
 			for (int i = 0; i < selection.GetVertexCount(); i++)
 			{
-				int vertIdx = selection.GetVertex(i);
 				if (uv[selection.GetVertex(i)].y > y)
 					y = uv[selection.GetVertex(i)].y;
 			}
@@ -844,7 +833,6 @@ public partial class UVEditorPro : EditorWindow
 			float y = uv[selection.GetVertex(0)].y;
 			for (int i = 0; i < selection.GetVertexCount(); i++)
 			{
-				int vertIdx = selection.GetVertex(i);
 				if (uv[selection.GetVertex(i)].y < y)
 					y = uv[selection.GetVertex(i)].y;
 			}
@@ -1308,10 +1296,6 @@ public partial class UVEditorPro : EditorWindow
 					mSelectedVertexList.Add(mCurrentSelection.GetInstanceID(), new UVEditorPro_SelectedVertex(this));
 				}
 				
-				Mesh mesh = mCurrentSelectionMeshFilter.sharedMesh;
-				int[] triangles = mesh.triangles;
-				int vertexCount = mesh.vertexCount;
-				
 				mMaxVertexToDraw = mInitialMaxVertexToDisplay;
 				mStartVertexToDraw = 0;
 				
@@ -1345,7 +1329,7 @@ public partial class UVEditorPro : EditorWindow
 	
 	private void AffectGizmoComponent(GameObject go)
 	{
-		ScriptForGizmo script = go.AddComponent<ScriptForGizmo>();
+		go.AddComponent<ScriptForGizmo>();
 	}
 	
 	private void RemoveGizmoComponent(GameObject go)

@@ -48,22 +48,19 @@ public class UVEditorPro_TextureView{
 	}
 
 	static public Vector2 ConvertMouseVectorInUVVector(Vector2 p){
-		Vector2 out_ = new Vector2(p.x/mSizeScale.x, p.y/mSizeScale.y);
-		return out_;
+		return new Vector2(p.x/mSizeScale.x, p.y/mSizeScale.y);
 	}
 
 	static public Vector2 GetUVPositionGivingPosInTexture(Vector2 p){
 		// Inverse of GetTexturePositionGivingPosInUV. Y is flipped because GUI y grows downward
 		// while UV v grows upward.
-		Vector2 temp = new Vector2(p.x/(mSizeScale.x-1)-mOffsetZeroCornerTex.x, 1.0f-p.y/(mSizeScale.y-1)+mOffsetZeroCornerTex.y);
-		return temp;
+		return new Vector2(p.x/(mSizeScale.x-1)-mOffsetZeroCornerTex.x, 1.0f-p.y/(mSizeScale.y-1)+mOffsetZeroCornerTex.y);
 	}
 
 	static public Vector2 GetTexturePositionGivingPosInUV(Vector2 p){
 		// Example: with mSizeScale 257x257 and zero offset, UV (0.5, 0.25) maps to pixel (128,
 		// 192), truncated to whole pixels.
-		Vector2 temp = new Vector2((int)((p.x+mOffsetZeroCornerTex.x)*(mSizeScale.x-1)), (int)((1.0f-p.y+mOffsetZeroCornerTex.y)*(mSizeScale.y-1)));
-		return temp;
+		return new Vector2((int)((p.x+mOffsetZeroCornerTex.x)*(mSizeScale.x-1)), (int)((1.0f-p.y+mOffsetZeroCornerTex.y)*(mSizeScale.y-1)));
 	}
 
 	static public Vector2 GetVertexUVPositionInTexture(Mesh mesh, int indexUV, bool useUV1){
@@ -161,8 +158,7 @@ public class UVEditorPro_TextureView{
 	/// </summary>
 	static public Rect ConcertUVBoxInGuiCoord(Rect box, Vector2 texSize){
 		// box in UV convention
-		Rect r = new Rect((box.xMin + mOffsetZeroCornerTex.x)*texSize.x, (1.0f-(box.yMax-mOffsetZeroCornerTex.y))*texSize.y, box.width*texSize.x, box.height*texSize.y);
-		return r;
+		return new Rect((box.xMin + mOffsetZeroCornerTex.x)*texSize.x, (1.0f-(box.yMax-mOffsetZeroCornerTex.y))*texSize.y, box.width*texSize.x, box.height*texSize.y);
 	}
 	
 	/// <summary>

@@ -98,9 +98,7 @@ public class UVEditorPro_TextureView1
 	{
 		Vector2[] uv = useUV1 ? mesh.uv : mesh.uv2;
 		
-		Vector2 ret = ConvertUVAbsPosToMousePos(uv[idxVertex]);
-		
-		return ret;
+		return ConvertUVAbsPosToMousePos(uv[idxVertex]);
 	}
 	
 	/// <summary>
