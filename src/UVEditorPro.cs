@@ -9,12 +9,12 @@ public partial class UVEditorPro : EditorWindow
 	/// Candidate for the nearest scene-view vertex under a right click: i is the mesh vertex index
 	/// and dist is its screen distance in pixels.
 	/// </summary>
-	public class sort
+	public class VertexDistance
 	{
 		public int i;
 		public float dist;
 		
-		public sort(int _i, float _d)
+		public VertexDistance(int _i, float _d)
 		{
 			i = _i;
 			dist = _d;
@@ -269,7 +269,7 @@ public partial class UVEditorPro : EditorWindow
 			{
 				int[] objList = UVEditorPro_Mesh.GetSubMeshVertexList(mCurrentSelectionMeshFilter.sharedMesh, mSelectedMaterialIndex);
 				
-				List<sort> lst = new List<sort>();
+				List<VertexDistance> lst = new List<VertexDistance>();
 				// The list holds triangle indices, so a shared vertex can appear more than once;
 				// the nearest test below still picks a single index.
 				foreach (int i in objList)
@@ -282,7 +282,7 @@ public partial class UVEditorPro : EditorWindow
 					// 100 = 500 pixels.
 					if (Vector2.Distance(posMouse, guipos) < 5 * (mScaleVertexGizmo*100))
 					{
-						lst.Add(new sort(i, Vector2.Distance(posMouse, guipos)));
+						lst.Add(new VertexDistance(i, Vector2.Distance(posMouse, guipos)));
 					}
 				}
 				

@@ -147,7 +147,7 @@ public class UVEditorPro_TextureView{
 				GUIHelper.DrawCross((int)((mTarget.x+mOffsetZeroCornerTex.x)*(mSizeRef.x-1.0f) * texScale), (int)((1.0f-mTarget.y+mOffsetZeroCornerTex.y)*(mSizeRef.y-1.0f) * texScale), mLenTarget, Color.white, new Color(1,1,1,0.1f), Color.red);
 			}
 
-			Rect r = ConcertUVBoxInGuiCoord(box, mSizeScale);
+			Rect r = ConvertUVBoxInGuiCoord(box, mSizeScale);
 			if(r.width>2&&r.height>2)
 				GUIHelper.DrawRectangle(r, Color.white, new Color(0,0,0, 0.3f), true);
 		}
@@ -156,7 +156,7 @@ public class UVEditorPro_TextureView{
 	/// <summary>
 	/// The box is given in UV space; the top edge comes from yMax because of the y flip.
 	/// </summary>
-	static public Rect ConcertUVBoxInGuiCoord(Rect box, Vector2 texSize){
+	static public Rect ConvertUVBoxInGuiCoord(Rect box, Vector2 texSize){
 		// box in UV convention
 		return new Rect((box.xMin + mOffsetZeroCornerTex.x)*texSize.x, (1.0f-(box.yMax-mOffsetZeroCornerTex.y))*texSize.y, box.width*texSize.x, box.height*texSize.y);
 	}

@@ -79,15 +79,15 @@ public class UVEditorPro_TextureView1
 	/* This function take MouseGUIPos and return UVPos with respect of the UV space and respect of the mouse gui pos 0,0 */
 	public static Vector2 GetUVPositionGivingPosInTexture(Vector2 mouseGUIPos)
 	{
-		Vector2 Tf;
-		Tf.x = mouseGUIPos.x - mPan.x;
-		Tf.y = mouseGUIPos.y - mPan.y;
+		Vector2 posInTexture;
+		posInTexture.x = mouseGUIPos.x - mPan.x;
+		posInTexture.y = mouseGUIPos.y - mPan.y;
 		
 		if (mSizeScale.x <= 0 || mSizeScale.y <= 0)
 			return Vector2.zero;
 		
-		float xA = Tf.x / mSizeScale.x;
-		float yA = 1 - Tf.y / mSizeScale.y;
+		float xA = posInTexture.x / mSizeScale.x;
+		float yA = 1 - posInTexture.y / mSizeScale.y;
 		
 		return new Vector2(xA, yA);
 		
