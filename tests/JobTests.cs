@@ -5,13 +5,13 @@ using UnityEditor;
 using UnityEngine;
 using Xunit;
 
-/// <summary>One test a job of the plan, each through the window as the example's host runs it.</summary>
+/// <summary>One test a job, each through the window as the example's host runs it.</summary>
 public class JobTests
 {
 	static readonly Color Green = new Color(0, 1, 0, 1);
 
 	[Fact]
-	public void J01_MenuItemOpensTheWindowWithHeaderIconsAndSceneHook()
+	public void MenuItemOpensTheWindowWithHeaderIconsAndSceneHook()
 	{
 		Session s = Session.Open(null);
 		Assert.NotNull(s.Find("Label", "UV Editor Pro   - v3.1"));
@@ -31,7 +31,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void J02_WindowFollowsTheSelection()
+	public void WindowFollowsTheSelection()
 	{
 		Session s = Session.Open();
 		GameObject panel = Selection.activeGameObject;
@@ -65,7 +65,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void J03_UVButtonsChooseTheChannelShownAndEdited()
+	public void UVButtonsChooseTheChannelShownAndEdited()
 	{
 		Session s = Session.Open();
 		Vector2[] uv = s.mMesh.uv, uv2 = s.mMesh.uv2;
@@ -89,7 +89,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void J04_ViewScaleTextureScaleWheelPanAndCenter()
+	public void ViewScaleTextureScaleWheelPanAndCenter()
 	{
 		Session s = Session.Open();
 		float span = Span(s), zoom = MathF.Pow(2, 1.5f);
@@ -115,7 +115,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void J05_SelectUVsByClickShiftClickEmptyClickAndBox()
+	public void SelectUVsByClickShiftClickEmptyClickAndBox()
 	{
 		Session s = Session.Open();
 		Vector2[] uv = s.mMesh.uv;
@@ -136,7 +136,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void J06_RightClickInSceneSelectsTheNearestVertex()
+	public void RightClickInSceneSelectsTheNearestVertex()
 	{
 		Session s = Session.Open();
 		s.Run("sceneclick 85 150");
@@ -146,7 +146,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void J07_MoveToolDragsTheSelectedUVs()
+	public void MoveToolDragsTheSelectedUVs()
 	{
 		Session s = Session.Open();
 		Vector2[] uv = s.mMesh.uv;
@@ -159,7 +159,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void J08_RotateToolTurnsAboutThePivotWhichCanBeMoved()
+	public void RotateToolTurnsAboutThePivotWhichCanBeMoved()
 	{
 		Session s = Session.Open();
 		s.Press("icon_rotate_on");
@@ -190,7 +190,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void J09_ScaleToolScalesFromThePivot()
+	public void ScaleToolScalesFromThePivot()
 	{
 		Session s = Session.Open();
 		s.Press("icon_scale_on");
@@ -201,7 +201,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void J10_AlignLeftRightTopBottom()
+	public void AlignLeftRightTopBottom()
 	{
 		Session s = Session.Open();
 		Vector2[] uv = s.mMesh.uv;
@@ -235,7 +235,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void J11_OneVertexSelectedTakesTypedUVAndApply()
+	public void OneVertexSelectedTakesTypedUVAndApply()
 	{
 		Session s = Session.Open();
 		s.Click(s.At(s.mMesh.uv[0]));
@@ -252,7 +252,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void J12_UndoRedoAndRestaure()
+	public void UndoRedoAndRestaure()
 	{
 		Session s = Session.Open();
 		Vector2[] uv = s.mMesh.uv;
@@ -269,7 +269,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void J13_CopyAndSwapChannels()
+	public void CopyAndSwapChannels()
 	{
 		Session s = Session.Open();
 		Vector2[] uv = s.mMesh.uv, uv2 = s.mMesh.uv2;
@@ -284,7 +284,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void J14_MaterialButtonsChooseTheSubmesh()
+	public void MaterialButtonsChooseTheSubmesh()
 	{
 		Session s = Session.Open();
 		s.Press("Right");
@@ -309,7 +309,7 @@ public class JobTests
 	static float Radius(DrawCall d) { return float.Parse(d.text, CultureInfo.InvariantCulture); }
 
 	[Fact]
-	public void J15_SceneGizmosMarkTheSelectionAndAllVertices()
+	public void SceneGizmosMarkTheSelectionAndAllVertices()
 	{
 		Session s = Session.Open();
 		s.Run("sceneclick 80 250", "sceneclick 180 150 shift", "gizmos");
@@ -329,7 +329,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void J16_ClosingTakesTheGizmoComponentOff()
+	public void ClosingTakesTheGizmoComponentOff()
 	{
 		Session s = Session.Open();
 		GameObject panel = Selection.activeGameObject;
@@ -339,7 +339,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void J17_DrawArrowDrawsItsHeadAtPosA()
+	public void DrawArrowDrawsItsHeadAtPosA()
 	{
 		Event.current = new Event { type = EventType.Repaint };
 		DisplayList.window.Clear();
